@@ -43,11 +43,10 @@ public class DropController : MonoBehaviourSingleton<DropController>
                 continue;
             }
             
-            // Range(0, 100) gives 0..99 and the test is <=, so a chance of 30 passes on 31 values
-            // out of 100.
+            // Range(0, 100) gives 0..99, so a chance of 30 passes on 30 values out of 100.
             int _randomDrop = UnityEngine.Random.Range(0, 100);
             // The indexer throws for any item that has no entry in weaponsDropChances.
-            if (_randomDrop <= weaponsDropChances[item])
+            if (_randomDrop < weaponsDropChances[item])
             {
                 possibleDrops.Add(item);
             }

@@ -11,6 +11,8 @@ public class DropItem : MonoBehaviour
 
     private bool isChecking;
 
+    private IEnumerator checkPlayerRoutine;
+
     void OnTriggerEnter(Collider collider)
     {
         if (!collider.CompareTag("Player")) return;
@@ -19,7 +21,8 @@ public class DropItem : MonoBehaviour
         // retried later.
         if (PlayerController.Instance.IsPicking)
         {
-            StartCoroutine(CheckPlayer());
+            checkPlayerRoutine = CheckPlayer(collider);
+            StartCoroutine(checkPlayerRoutine);
             return;
         }
 
@@ -43,19 +46,19 @@ public class DropItem : MonoBehaviour
         }
     }
 
-    void OnTriggerExit()
+    void OnTriggerExit(Collider collider)
     {
-        // StopCoroutine gets a new enumerator here rather than the one started, so the running
-        // retry loop may go on.
-        StopCoroutine(CheckPlayer());
+        if (!collider.CompareTag("Player") || checkPlayerRoutine == null) return;
+
+        StopCoroutine(checkPlayerRoutine);
         isChecking = false;
     }
 
     /// <summary>
-    /// Runs forever and re-enters OnTriggerEnter whenever picking has ended, until the object is
-    /// destroyed.
+    /// Re-enters OnTriggerEnter with the player's collider whenever picking has ended, until the
+    /// object is destroyed or the player leaves.
     /// </summary>
-    IEnumerator CheckPlayer()
+    IEnumerator CheckPlayer(Collider playerCollider)
     {
         isChecking = true;
         while (true)
@@ -63,7 +66,7 @@ public class DropItem : MonoBehaviour
             yield return new WaitForSeconds(1);
             if (!PlayerController.Instance.IsPicking)
             {
-                OnTriggerEnter(collider);
+                OnTriggerEnter(playerCollider);
                 continue;
             }
         }

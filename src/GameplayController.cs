@@ -90,6 +90,12 @@ public class GameplayController : MonoBehaviourSingleton<GameplayController>
                 Completion.Add(goal, false);
             }
         }
+
+        EnemiesOfTypeToKillNeedAmount = new Dictionary<EnemyType, int>();
+        foreach (EnemyType type in Enum.GetValues(typeof(EnemyType)))
+        {
+            EnemiesOfTypeToKillNeedAmount.Add(type, type == EnemiesOfTypeToKill ? EnemiesToKill : 0);
+        }
     }
     #endregion
 

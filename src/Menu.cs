@@ -156,7 +156,7 @@ public class Menu : MonoBehaviourSingleton<Menu>
 
     public void ShowAchievements()
     {
-
+        Social.ShowAchievementsUI();
     }
 
     public void Play()

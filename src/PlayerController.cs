@@ -162,8 +162,7 @@ public class PlayerController : BaseMobController
     public void CollectStar()
     {
         CollectedStars++;        
-        // A star uses the pickup animation with whatever item was passed last, and that item is
-        // applied again when the animation ends.
+        // A star only plays the pickup animation; no item is applied when it ends.
         PickItem(); //Picking star event
         AddPoints(1);
     }
@@ -220,6 +219,12 @@ public class PlayerController : BaseMobController
 				Destroy(other.gameObject);
 				SpawnSystem.Instance.Difficulty++;
 			}
+		}
+		else if (other.CompareTag("Bracelet"))
+		{
+			CollectStar();
+			GameplayController.Instance.ItemCollected();
+			Destroy(other.gameObject);
 		}
     }
 
@@ -305,6 +310,7 @@ public class PlayerController : BaseMobController
                 Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
                 break;
         }
+        passedItem = global::Weapon.None;
 
         if (OnWeaponChangeFinished != null)
         {

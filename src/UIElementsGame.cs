@@ -214,9 +214,8 @@ public class UIElementsGame : MonoBehaviourSingleton<UIElementsGame>
 
     public void NextLevel()
     {
-        // Wraps with % 30, so from build index 29 this gives 0, which Update ignores because it
-        // only loads above 0.
-        level = (Application.loadedLevel + 1) % 30;
+        // Level 30 wraps to level 1.
+        level = Application.loadedLevel % 30 + 1;
         ActivatePanel(PanelLoading);
     }
 
@@ -266,8 +265,9 @@ public class UIElementsGame : MonoBehaviourSingleton<UIElementsGame>
 
 	public void Facebook ()
 	{
-		// Posting waits for the session-opened event; Post unsubscribes only after a valid
-		// session, so repeated taps may add the handler more than once.
+		// Posting waits for the session-opened event; removing Post first keeps one handler
+		// however often the button is tapped.
+		FacebookManager.sessionOpenedEvent -= Post;
 		FacebookManager.sessionOpenedEvent += Post;
 		
 		FacebookAndroid.init(false);

@@ -13,6 +13,8 @@ public class UIMessage : MonoBehaviourSingleton<UIMessage>
     [SerializeField]
     private UIPanel panel;
 
+    private IEnumerator fadeOutRoutine;
+
     void Awake()
     {
         panel.gameObject.SetActive(false);
@@ -30,14 +32,19 @@ public class UIMessage : MonoBehaviourSingleton<UIMessage>
         {
             Label2.text = text2;
         }
+        panel.alpha = 1;
         panel.gameObject.SetActive(true);
         Sprite.SetActive(showArrow);
 
+        // A fade started for an earlier message must not hide this one.
+        if (fadeOutRoutine != null)
+        {
+            StopCoroutine(fadeOutRoutine);
+        }
         if (fadeOut)
 		{
-		   // Each call starts a new fade without stopping earlier ones, so overlapping fades can
-		   // hide the panel early.
-		   StartCoroutine(FadeOut());
+		   fadeOutRoutine = FadeOut();
+		   StartCoroutine(fadeOutRoutine);
 		}
     }
 
@@ -59,8 +66,6 @@ public class UIMessage : MonoBehaviourSingleton<UIMessage>
             panel.alpha = alpha;
             yield return null;
         }
-        // Alpha is left at or below 0 here; the next ShowMessage activates the panel without
-        // restoring it.
         panel.gameObject.SetActive(false);
     }
 }
