@@ -300,7 +300,7 @@ public static partial class Scenes
         spawn.FirstEnemy = SpawnPointAt("FirstEnemyPoint", null, 14, EnemyType.Bomber);
 
         SpawnGroup group = Make("SpawnGroup").AddComponent<SpawnGroup>();
-        EnemyType[] types = { EnemyType.Bomber, EnemyType.ButtonHusk, EnemyType.Cowboy, EnemyType.Runner, EnemyType.Bomber };
+        EnemyType[] types = { EnemyType.Bomber, EnemyType.Grenadier, EnemyType.Bomber, EnemyType.Grenadier, EnemyType.Cowboy };
         for (int i = 0; i < types.Length; i++)
         {
             group.SpawnPoints.Add(SpawnPointAt("SpawnPoint" + (i + 1), group.transform, 22 + 6 * i, types[i]));
@@ -355,7 +355,7 @@ public static partial class Scenes
             }
         }
 
-        GameObject gate = Trigger("Gate", "Untagged", new Vector3(0, 0, 60), new Vector3(2, 4, 2));
+        GameObject gate = Trigger("Gate", "Untagged", new Vector3(0, 0, 16), new Vector3(2, 4, 2));
         Gates gates = gate.AddComponent<Gates>();
         gates.EndLevelMovement = gate.AddComponent<EndLevelMovement>();
         gates.Animation = gate.AddComponent<Animation>();
