@@ -11,7 +11,8 @@ public static partial class Scenes
 
     /// <summary>
     /// Levels cycle through five setups by number: 1 kill and reach the exit, 2 kill of a type,
-    /// 3 survive in time mode, 4 collect bracelets, 5 kill in time mode.
+    /// 3 survive in time mode, 4 collect bracelets, 5 kill and survive in time mode (time mode's
+    /// spawner reads the survival goal).
     /// </summary>
     public static void LevelGoals(int level, GameplayController gameplay, SpawnSystem spawn)
     {
@@ -37,8 +38,9 @@ public static partial class Scenes
                 gameplay.NeedToCollect = 2;
                 break;
             default:
-                gameplay.Goals = Goal.KillEnemies;
+                gameplay.Goals = Goal.KillEnemies | Goal.SurviveTime;
                 gameplay.EnemiesToKill = 3;
+                gameplay.TimeToSurvive = 20;
                 spawn.GameMode = Mode.Time;
                 break;
         }
