@@ -324,6 +324,7 @@ public static partial class Scenes
     {
         GameObject go = Make(name, null, position);
         go.tag = tag;
+        go.layer = LayerMask.NameToLayer("Ignore Raycast");
         Box(go, size, true).center = new Vector3(0, size.y / 2, 0);
         return go;
     }
