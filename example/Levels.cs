@@ -331,7 +331,8 @@ public static partial class Scenes
 
     /// <summary>
     /// Barrels linked to a falling box over a spawn point and to a tower, the gate, a death zone,
-    /// a difficulty trigger, a low ceiling, a floating item, the sky, screenshots and the test ray.
+    /// a difficulty trigger, a low ceiling, a floating item, the sky, screenshots and the test ray
+    /// across the path.
     /// Returns the gate.
     /// </summary>
     static GameObject BuildEnvironment()
@@ -377,8 +378,7 @@ public static partial class Scenes
         sky.AddComponent<ReverseNormals>();
 
         Make("Screens").AddComponent<Screens>();
-        Box(Make("Crate", null, new Vector3(3, 0, 3)), Vector3.one).center = new Vector3(0, 0.5f, 0);
-        Make("TEST", null, new Vector3(3, 0.5f, 0)).AddComponent<TEST>().Target = Make("TestTarget", null, new Vector3(3, 0.5f, 5)).transform;
+        Make("TEST", null, new Vector3(-4, 1, 10)).AddComponent<TEST>().Target = Make("TestTarget", null, new Vector3(4, 1, 10)).transform;
         return gate;
     }
 

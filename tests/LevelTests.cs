@@ -372,7 +372,9 @@ public class LevelTests
                 Directory.Delete(folder, true);
             }
         }
-        Assert.Contains("Hit: Crate", Play.Output("wait 0.02"));
+        Assert.DoesNotContain("Hit:", Play.Output("wait 0.02"));
+        Player.transform.position = new Vector3(0, 0, 10);
+        Assert.Contains("Hit: Player", Play.Output("wait 0.02"));
     }
 
     [Fact]

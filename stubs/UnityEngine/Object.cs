@@ -17,6 +17,11 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
+        public override string ToString()
+        {
+            return name + " (" + GetType().Name + ")";
+        }
+
         public static implicit operator bool(Object obj)
         {
             return !ReferenceEquals(obj, null) && !obj.destroyed;
