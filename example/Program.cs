@@ -56,7 +56,9 @@ public static class Host
                 Release(words[1]);
                 break;
             case "key":
+                // The frame that presses the key, then the one that releases it.
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                Runner.Step();
                 break;
             case "wait":
                 Runner.Run(Number(words[1]));
