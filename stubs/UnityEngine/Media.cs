@@ -10,18 +10,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1;
-        public int PlayCount;
-
-        public void Play()
-        {
-            PlayOneShot(clip);
-        }
-
         public void PlayOneShot(AudioClip clip)
         {
-            PlayCount++;
         }
     }
 
