@@ -23,11 +23,16 @@ public static class Host
         Runner.Step();
 
         string line;
-        while (!Runner.QuitRequested && (line = Console.ReadLine()) != null)
+        bool running = true;
+        while (running && !Runner.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            if (!Execute(line))
+            try
             {
-                break;
+                running = Execute(line);
+            }
+            catch (Exception exception) when (exception is IndexOutOfRangeException || exception is FormatException || exception is ArgumentException)
+            {
+                Console.WriteLine("Not understood: " + line.Trim());
             }
         }
         PlayerPrefs.Save();
