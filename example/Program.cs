@@ -87,11 +87,11 @@ public static class Host
     }
 
     /// <summary>
-    /// The object of that name in the scene, active or not.
+    /// The object of that name in the scene, an active one first.
     /// </summary>
     public static GameObject Find(string name)
     {
-        return Object.FindObjectsOfType<Transform>(true).Select(x => x.gameObject).FirstOrDefault(x => x.name == name);
+        return Object.FindObjectsOfType<Transform>(true).Select(x => x.gameObject).Where(x => x.name == name).OrderByDescending(x => x.activeInHierarchy).FirstOrDefault();
     }
 
     static GameObject Touchable(string name)
@@ -123,7 +123,7 @@ public static class Host
     /// <summary>
     /// Moves a joystick's knob to X, Y from its centre, starting the drag on its first move.
     /// </summary>
-    public static void Drag(string name, float x, float y)
+    static void Drag(string name, float x, float y)
     {
         GameObject joystick = Touchable(name);
         if (joystick == null)
@@ -143,7 +143,7 @@ public static class Host
         joystick.SendMessage("OnJoystickRotation", delta);
     }
 
-    public static void Release(string name)
+    static void Release(string name)
     {
         GameObject joystick = Find(name);
         if (joystick == null || !knobs.Remove(name))
@@ -163,7 +163,7 @@ public static class Host
     /// Prints whether the object is active, and a member's value on one of its components (a
     /// label's text when no member is named).
     /// </summary>
-    public static void Show(string name, string member)
+    static void Show(string name, string member)
     {
         GameObject target = Find(name);
         if (target == null)
@@ -183,7 +183,7 @@ public static class Host
         Console.WriteLine(text);
     }
 
-    public static object Value(GameObject target, string member)
+    static object Value(GameObject target, string member)
     {
         const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase;
         foreach (Component component in target.GetComponents<Component>())

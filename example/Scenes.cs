@@ -2,7 +2,6 @@
 // button wiring that the game's scripts read, with blank art. Build index 0 is "Menu", 1 to 30 are
 // the levels "1" to "30"; the levels share one layout and differ in goals and spawn mode.
 using System.Collections.Generic;
-using RootMotion.FinalIK;
 using UnityEngine;
 
 public static partial class Scenes
