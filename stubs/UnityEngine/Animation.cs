@@ -7,11 +7,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public int nameHash { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            return Animator.StringToHash(name) == nameHash;
-        }
     }
 
     public class Animator : Behaviour
@@ -71,19 +66,11 @@ namespace UnityEngine
         }
 
         public bool GetBool(string name) => Get<bool>(name);
-        public float GetFloat(string name) => Get<float>(name);
-        public int GetInteger(string name) => Get<int>(name);
         public void SetBool(string name, bool value) => Current.Parameters[name] = value;
         public void SetFloat(string name, float value) => Current.Parameters[name] = value;
         public void SetInteger(string name, int value) => Current.Parameters[name] = value;
         public void SetTrigger(string name) => Current.Triggers.Add(name);
-        public void ResetTrigger(string name) => Current.Triggers.Remove(name);
         public void SetLayerWeight(int layerIndex, float weight) => Current.Weights[layerIndex] = weight;
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return Current.Weights.TryGetValue(layerIndex, out float weight) ? weight : layerIndex == 0 ? 1 : 0;
-        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

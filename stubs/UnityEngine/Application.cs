@@ -37,13 +37,9 @@ namespace UnityEngine
         public static string FilePath;
 
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object value) && value is int ? (int)value : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object value) && value is float ? (float)value : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object value) && value is string ? (string)value : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
 
         public static void Save()
@@ -63,8 +59,7 @@ namespace UnityEngine
             }
             foreach (string[] parts in File.ReadAllLines(FilePath).Select(line => line.Split('\t', 3)).Where(parts => parts.Length == 3))
             {
-                values[parts[1]] = parts[0] == "Int32" ? int.Parse(parts[2], CultureInfo.InvariantCulture)
-                    : parts[0] == "Single" ? float.Parse(parts[2], CultureInfo.InvariantCulture) : (object)parts[2];
+                values[parts[1]] = parts[0] == "Int32" ? int.Parse(parts[2], CultureInfo.InvariantCulture) : (object)parts[2];
             }
         }
     }

@@ -136,8 +136,6 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject Find(string name) => Runner.objects.FirstOrDefault(g => g.name == name && g.Live && g.activeInHierarchy);
-
         public static GameObject[] FindGameObjectsWithTag(string tag) => Runner.objects.Where(g => g.tag == tag && g.Live && g.activeInHierarchy).ToArray();
     }
 }
