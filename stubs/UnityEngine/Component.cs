@@ -82,7 +82,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -92,8 +92,6 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
         public int childCount => children.Count;
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Transform parent
         {
@@ -197,7 +195,5 @@ namespace UnityEngine
             }
             return found;
         }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 }
