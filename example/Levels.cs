@@ -78,7 +78,7 @@ public static partial class Scenes
 
         PlayerController player = BuildPlayer(ui);
         spawn.PlayerController = player;
-        BuildEnemies(spawn);
+        BuildEnemies(spawn, level);
         gameplay.ExitArea = BuildEnvironment().transform;
 
         ItemsCollector items = Make("Items").AddComponent<ItemsCollector>();
@@ -287,7 +287,7 @@ public static partial class Scenes
         return go;
     }
 
-    static void BuildEnemies(SpawnSystem spawn)
+    static void BuildEnemies(SpawnSystem spawn, int level)
     {
         spawn.EnemyPrefabs = new List<EnemyPrefab>
         {
@@ -302,7 +302,7 @@ public static partial class Scenes
         spawn.FirstEnemy = SpawnPointAt("FirstEnemyPoint", null, 14, EnemyType.Bomber);
 
         SpawnGroup group = Make("SpawnGroup").AddComponent<SpawnGroup>();
-        EnemyType[] types = { EnemyType.Bomber, EnemyType.Grenadier, EnemyType.Bomber, EnemyType.Grenadier, EnemyType.Cowboy };
+        EnemyType[] types = { EnemyType.Bomber, EnemyType.Grenadier, EnemyType.Bomber, EnemyType.Grenadier, (EnemyType)(2 + level % 5) };
         for (int i = 0; i < types.Length; i++)
         {
             group.SpawnPoints.Add(SpawnPointAt("SpawnPoint" + (i + 1), group.transform, 22 + 6 * i, types[i]));

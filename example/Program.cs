@@ -145,8 +145,8 @@ public static class Host
 
     static void Release(string name)
     {
-        GameObject joystick = Find(name);
-        if (joystick == null || !knobs.Remove(name))
+        GameObject joystick = Touchable(name);
+        if (!knobs.Remove(name) || joystick == null)
         {
             return;
         }

@@ -224,6 +224,7 @@ public class UIElementsGame : MonoBehaviourSingleton<UIElementsGame>
         if (EveryplayController.Instance != null)
             EveryplayController.Instance.Stop();
 
+        Unpause();
 		Application.LoadLevel("Menu");
 	}
 

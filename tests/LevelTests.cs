@@ -230,6 +230,7 @@ public class LevelTests
         Play.Do("tap ButtonPause", "tap ButtonMainMenuPause", "wait 0.1");
         Assert.Equal("Menu", Application.loadedLevelName);
         Assert.True(Play.Active("PanelMain"));
+        Assert.Equal(1, Time.timeScale);
 
         Play.Open("1");
         MovePlayerTo(DeathZonePosition);
