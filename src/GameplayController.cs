@@ -190,7 +190,7 @@ public class GameplayController : MonoBehaviourSingleton<GameplayController>
                 complete = false;
         }
 
-        if (complete)
+        if (complete && !Victory)
         {
             // Victory stops the playtime clock and makes a later player death skip the defeat
             // screen.

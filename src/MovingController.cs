@@ -73,7 +73,7 @@ public class MovingController : MonoBehaviour
 
     void ShootingMovingDirection()
     {
-        if ((Direction.x != 0.1f) || (Direction.z != 0))
+        if ((Direction.x != 0) || (Direction.z != 0))
         {
             if (ShootDirection > 0.1f)
             {

@@ -300,14 +300,14 @@ public class PlayerController : BaseMobController
                 SetWeapon(passedItem);
                 break;
             case global::Weapon.Health:
-                Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
+                if (Weapon != null) Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
                 break;
             case global::Weapon.Grenade:
                 Instance.GrenadesAmount++;
-                Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
+                if (Weapon != null) Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
                 break;
             case global::Weapon.None:
-                Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
+                if (Weapon != null) Aim.solver.SetIKPositionWeight(Weapon.AimWeight);
                 break;
         }
         passedItem = global::Weapon.None;
@@ -322,10 +322,12 @@ public class PlayerController : BaseMobController
     {
         // The firing state carries over to the new weapon, so holding fire keeps shooting after a
         // switch.
-        bool _isShooting = Weapon.IsShooting;
-        Weapon.IsShooting = false;
-
-        UnsubscribeFromWeapon();
+        bool _isShooting = Weapon != null && Weapon.IsShooting;
+        if (Weapon != null)
+        {
+            Weapon.IsShooting = false;
+            UnsubscribeFromWeapon();
+        }
         foreach (var weaponObj in Weapons)
         {
             if (weaponObj.Controller.WeaponType == weapon)

@@ -82,6 +82,9 @@ public class CombatTests : IDisposable
         Assert.InRange(open, 3.1f, 3.4f);
         Assert.InRange(underCeiling, 1.9f, 2.1f);
         Assert.Equal(0, player.transform.position.y, 2);
+
+        Play.Do("drag JoystickShoot -100 0", "wait 0.2", "release JoystickShoot", "drag JoystickRotation 0 50", "wait 0.2");
+        Assert.Equal(180, player.transform.localEulerAngles.y, 1);
     }
 
     [Fact]
@@ -169,6 +172,14 @@ public class CombatTests : IDisposable
         Assert.Equal(2, player.GrenadesAmount);
         Assert.Equal(1, player.CollectedStars);
         Assert.Equal(Weapon.Rifle, player.Weapon.WeaponType);
+
+        player.StartDropWeapon();
+        Runner.Run(0.6f);
+        Drop("Drops/Grenade");
+        Drop("Env/Bracers");
+        Assert.Equal(3, player.GrenadesAmount);
+        Drop("Drops/Pipe");
+        Assert.Equal(Weapon.Pipe, player.Weapon.WeaponType);
     }
 
     [Fact]
