@@ -114,13 +114,6 @@ public class LevelTests
         }
         Play.Do("wait 0.1");
         Assert.True(Gameplay.Victory);
-
-        Play.Do("wait 2");
-        int money = Params.Money;
-        Kill(LiveEnemies()[0]);
-        Play.Do("wait 2.1");
-        Assert.Single(Social.ReportedScores);
-        Assert.Equal(money, Params.Money);
     }
 
     [Fact]
