@@ -259,7 +259,7 @@ public static partial class Scenes
 
         GrenadeController grenade = Prefab<GrenadeController>("Grenade");
         grenade.TimeToExplode = 3;
-        grenade.ExsploiseRadius = 3;
+        grenade.ExplosionRadius = 3;
         grenade.Damage = 60;
         grenade.Bum = new AudioClip { name = "Bum" };
         grenade.gameObject.AddComponent<Rigidbody>().isKinematic = true;

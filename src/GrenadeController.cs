@@ -7,7 +7,7 @@ using UnityEngine;
 public class GrenadeController : MonoBehaviour
 {
     public float TimeToExplode;
-    public float ExsploiseRadius;
+    public float ExplosionRadius;
     public float Damage;
     public PlayerController Player;
 	public AudioClip Bum;
@@ -16,7 +16,7 @@ public class GrenadeController : MonoBehaviour
     {
         if (_col.gameObject.CompareTag("Enemy"))
         {
-            Exploide();
+            Explode();
         }
     }
 
@@ -27,14 +27,14 @@ public class GrenadeController : MonoBehaviour
         TimeToExplode -= Time.deltaTime;
         if (TimeToExplode <= 0)
         {
-            Exploide();
+            Explode();
         }
     }
 
-    public void Exploide()
+    public void Explode()
     {
         ParticlesController.CreateEffectByName("Grenade_Explosion", transform.position);
-        var _targets = Physics.OverlapSphere(transform.position, ExsploiseRadius);
+        var _targets = Physics.OverlapSphere(transform.position, ExplosionRadius);
         foreach (var _target in _targets)
         {
             if (_target.CompareTag("Enemy"))

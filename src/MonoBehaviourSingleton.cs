@@ -14,7 +14,7 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            Cach();
+            Cache();
             return _instance;
         }
     }
@@ -22,7 +22,7 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            Cach();
+            Cache();
             return _cachedTransform;
         }
     }
@@ -30,10 +30,10 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
     void Awake()
     {
         // Warms the cache when the object wakes so later lookups skip the scene search.
-        MonoBehaviourSingleton<T>.Cach();
+        MonoBehaviourSingleton<T>.Cache();
     }
     /// <summary> Znalezienie singletonu </summary>
-    public static void Cach()
+    public static void Cache()
     {
         // Search runs only while no instance is cached, so once found the same object is returned
         // even if another T appears later.

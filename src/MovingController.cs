@@ -33,7 +33,7 @@ public class MovingController : MonoBehaviour
     public bool IsOnTower;
 
     public static int HitLayer_Hit = Animator.StringToHash("HitLayer.Hit");
-    public static int HitLayer_Grenade = Animator.StringToHash("ShootLayer.Grenade");
+    public static int ShootLayer_Grenade = Animator.StringToHash("ShootLayer.Grenade");
 
     #region PUBLIC_METHODS
 
