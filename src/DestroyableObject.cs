@@ -36,9 +36,7 @@ public class DestroyableObject : InteractiveElement
         // spawned at the saved position.
         Destroy(gameObject);
 
-        GameObject ruins =
-            (GameObject)Instantiate(Resources.Load("Env/TowerRuined"),
-                pos - new Vector3(0f, 2.4f, 0f), Quaternion.Euler(-90f, 0f, 0f));
+        Instantiate(Resources.Load("Env/TowerRuined"), pos - new Vector3(0f, 2.4f, 0f), Quaternion.Euler(-90f, 0f, 0f));
 
         yield return null;
     }

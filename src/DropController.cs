@@ -26,7 +26,7 @@ public class DropController : MonoBehaviourSingleton<DropController>
     private Weapon GetItemBySpawnChance(EnemyType enemy)
     {
         List<Weapon> possibleDrops = new List<Weapon>();
-        foreach (Weapon item in (Weapon[])Enum.GetValues(typeof(Weapon)))
+        foreach (Weapon item in Enum.GetValues(typeof(Weapon)))
         {
             // None and Plank are never dropped.
             if (item == Weapon.None | item == Weapon.Plank) continue;
@@ -92,7 +92,7 @@ public class DropController : MonoBehaviourSingleton<DropController>
         Weapon dropWeapon = GetItemBySpawnChance(enemy);
         if (dropWeapon == Weapon.None | dropWeapon == Weapon.Plank) return;
         string resource = "Drops/" + dropWeapon.ToString();
-        GameObject drop = (GameObject)Instantiate(Resources.Load(resource), position, Quaternion.identity);
+        Instantiate(Resources.Load(resource), position, Quaternion.identity);
         // The first-drop rule lasts only until an item actually spawns; a drop that yields nothing
         // keeps it in force.
         isFirstDrop = false;
@@ -111,6 +111,6 @@ public class DropController : MonoBehaviourSingleton<DropController>
 
     public void DropKey(Vector3 position)
     {
-        GameObject key = Instantiate(Resources.Load("Env/Key"), position, Quaternion.Euler(0, 0, -90)) as GameObject;
+        Instantiate(Resources.Load("Env/Key"), position, Quaternion.Euler(0, 0, -90));
     }
 }

@@ -154,9 +154,7 @@ public class PlayerController : BaseMobController
 
     public override bool ReceiveDamage(float _damage)
     {
-        bool _isDead = base.ReceiveDamage(_damage);
-
-        return _isDead;
+        return base.ReceiveDamage(_damage);
     }
 
     public void CollectStar()

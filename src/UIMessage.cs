@@ -59,7 +59,7 @@ public class UIMessage : MonoBehaviourSingleton<UIMessage>
 		// scaled time.
 		yield return new WaitForSeconds (3.0f);
 
-        var alpha = (float)1;
+        float alpha = 1;
         while (alpha > 0)
         {
             alpha -= Time.deltaTime;

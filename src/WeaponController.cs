@@ -100,11 +100,11 @@ public class WeaponController : MonoBehaviour
                 case Weapon.Plank:
                     // TimeToShoot is in seconds between shots. 1f / 3 means three swings per
                     // second.
-                    Damage = (int) 15;
+                    Damage = 15;
                     TimeToShoot = 1f / 3;
                     break;
                 case Weapon.Pipe:
-                    Damage = (int)25;
+                    Damage = 25;
                     TimeToShoot = 1f / 1;
                     break;
                 case Weapon.Gun:
@@ -112,7 +112,7 @@ public class WeaponController : MonoBehaviour
                     TimeToShoot = 1f / 4;
                     break;
                 case Weapon.Revolver:
-                    Damage = (int)30;
+                    Damage = 30;
                     TimeToShoot = 1f/1;
                     break;
                 case Weapon.Shotgun:
@@ -137,7 +137,7 @@ public class WeaponController : MonoBehaviour
                     TimeToShoot = 1f / 6f;
                     break;
                 case Weapon.Machinegun:
-                    Damage = (int)4;
+                    Damage = 4;
                     TimeToShoot = 1f / 15;
                     break;
             }
@@ -220,8 +220,6 @@ public class WeaponController : MonoBehaviour
             return false;
         }
 
-        AnimatorStateInfo stateInfo = MobController.Moving.MobAnimator.GetCurrentAnimatorStateInfo(0);
-
         // Shots start one unit above the mob's root position.
         raycastSource = MobController.transform.position + Vector3.up;
 
@@ -251,10 +249,9 @@ public class WeaponController : MonoBehaviour
     {
         if (FlashPrefab != null)
         {
-            GameObject gameObject1;
-            gameObject1 = (GameObject)Instantiate(this.FlashPrefab, this.FlashPrefab.transform.position, this.FlashPrefab.transform.rotation); 
-            gameObject1.transform.parent = FlashPrefab.transform.parent;
-            gameObject1.SetActive(true);
+            GameObject flash = (GameObject)Instantiate(FlashPrefab, FlashPrefab.transform.position, FlashPrefab.transform.rotation);
+            flash.transform.parent = FlashPrefab.transform.parent;
+            flash.SetActive(true);
         }
 
         RaycastHit hit;
@@ -282,10 +279,9 @@ public class WeaponController : MonoBehaviour
     {
         if (FlashPrefab != null)
         {
-            GameObject gameObject1;
-            gameObject1 = (GameObject)Instantiate(this.FlashPrefab, this.FlashPrefab.transform.position, this.FlashPrefab.transform.rotation); 
-            gameObject1.transform.parent = FlashPrefab.transform.parent;
-            gameObject1.SetActive(true);
+            GameObject flash = (GameObject)Instantiate(FlashPrefab, FlashPrefab.transform.position, FlashPrefab.transform.rotation);
+            flash.transform.parent = FlashPrefab.transform.parent;
+            flash.SetActive(true);
         }
 
         RaycastHit hit;
@@ -323,10 +319,9 @@ public class WeaponController : MonoBehaviour
     {
         if (FlashPrefab != null)
         {
-            GameObject gameObject1;
-            gameObject1 = (GameObject)Instantiate(this.FlashPrefab, this.FlashPrefab.transform.position, this.FlashPrefab.transform.rotation); 
-            gameObject1.transform.parent = FlashPrefab.transform.parent;
-            gameObject1.SetActive(true);
+            GameObject flash = (GameObject)Instantiate(FlashPrefab, FlashPrefab.transform.position, FlashPrefab.transform.rotation);
+            flash.transform.parent = FlashPrefab.transform.parent;
+            flash.SetActive(true);
         }
 
         RaycastHit hit;
