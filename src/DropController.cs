@@ -29,11 +29,11 @@ public class DropController : MonoBehaviourSingleton<DropController>
         foreach (Weapon item in Enum.GetValues(typeof(Weapon)))
         {
             // None and Plank are never dropped.
-            if (item == Weapon.None | item == Weapon.Plank) continue;
+            if (item == Weapon.None || item == Weapon.Plank) continue;
 
             // The first drop is always a weapon: health and grenades are left out and every
             // allowed weapon counts, with no roll.
-            if (isFirstDrop & item == Weapon.Health | isFirstDrop & item == Weapon.Grenade) continue;
+            if (isFirstDrop && item == Weapon.Health || isFirstDrop && item == Weapon.Grenade) continue;
 
             if (!IsDropable(enemy, item)) continue;
 
@@ -90,7 +90,7 @@ public class DropController : MonoBehaviourSingleton<DropController>
     public void TriggerDrop(Vector3 position, EnemyType enemy)
     {
         Weapon dropWeapon = GetItemBySpawnChance(enemy);
-        if (dropWeapon == Weapon.None | dropWeapon == Weapon.Plank) return;
+        if (dropWeapon == Weapon.None || dropWeapon == Weapon.Plank) return;
         string resource = "Drops/" + dropWeapon.ToString();
         Instantiate(Resources.Load(resource), position, Quaternion.identity);
         // The first-drop rule lasts only until an item actually spawns; a drop that yields nothing
@@ -104,7 +104,7 @@ public class DropController : MonoBehaviourSingleton<DropController>
     /// </summary>
     private bool IsDropable(EnemyType enemy, Weapon weapon)
     {
-        if (weapon == Weapon.Health | weapon == Weapon.Grenade) return true;
+        if (weapon == Weapon.Health || weapon == Weapon.Grenade) return true;
 
         return possibleDefaultDrops[enemy].Contains(weapon);
     }

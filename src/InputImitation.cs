@@ -35,7 +35,7 @@ public class InputImitation : MonoBehaviour
         {
             PlayerController.Instance.PickItem(Weapon.Health);
         }
-        if (Input.GetKey(KeyCode.W) | Input.GetKey(KeyCode.S) | Input.GetKey(KeyCode.A) | Input.GetKey(KeyCode.D))
+        if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D))
         {
             // Each axis is the difference of two keys, so opposite keys cancel: D+A gives x = 0, W
             // alone gives z = 1.
@@ -50,7 +50,7 @@ public class InputImitation : MonoBehaviour
 
         // Releasing any one movement key stops the player, even if another is still held; the next
         // frame's held-key check restores the direction.
-        if (Input.GetKeyUp(KeyCode.W) | Input.GetKeyUp(KeyCode.S) | Input.GetKeyUp(KeyCode.A) | Input.GetKeyUp(KeyCode.D))
+        if (Input.GetKeyUp(KeyCode.W) || Input.GetKeyUp(KeyCode.S) || Input.GetKeyUp(KeyCode.A) || Input.GetKeyUp(KeyCode.D))
         {
             Moving.Direction = Vector3.zero;
         }

@@ -63,7 +63,7 @@ public class MovingController : MonoBehaviour
 
         // Movement runs even after victory or with the controller turned off; only facing and
         // animation stop then.
-        if (GameplayController.Instance.Victory | !Controller.enabled) return;
+        if (GameplayController.Instance.Victory || !Controller.enabled) return;
 
         if (!IsDead)
         {
@@ -123,7 +123,7 @@ public class MovingController : MonoBehaviour
 
             // A jump starts only on the ground when no air time has built up, so landing in the
             // same frame does not jump again.
-            if (IsJump & AirTime <= 0)
+            if (IsJump && AirTime <= 0)
             {
                 RaycastHit hit;
                 float jumpPower = JumpPower;

@@ -122,7 +122,7 @@ public class PlayerController : BaseMobController
         HealthBar.value = TemporaryHealth / MaxHealth;
 
         // Health is still shown while dead or paused, but aiming and the points count-up stop.
-        if (IsDead | GameplayController.Instance.Pause) return;
+        if (IsDead || GameplayController.Instance.Pause) return;
 
         base.Update();
 

@@ -471,7 +471,7 @@ public class WeaponController : MonoBehaviour
             obj.GetComponent<BaseMobController>().ReceiveDamage(Damage);
             ParticlesController.CreateEffectByPoint(_hit, true);
         }
-        else if (obj.CompareTag("Barrel") & (MobController.GetType() == typeof(PlayerController)))
+        else if (obj.CompareTag("Barrel") && (MobController.GetType() == typeof(PlayerController)))
         {
             obj.GetComponent<ExplosiveBarrel>().TriggerExplosion();
             ParticlesController.CreateEffectByName("Metal", _hit.point);
